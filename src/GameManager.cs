@@ -57,9 +57,8 @@ namespace GGJ2019.Scripts
                 gameState = GameState.PLAYING;
                 gameTimeObservable.Connect();
 
-                battleBgm.Play();
-                // A separate 2-second count (2, 1); when it completes, Play is called again and
-                // the BGM starts over.
+                startJingle.Play();
+                // A separate 2-second count (2, 1); when it completes, the BGM starts.
                 CreateCountDownObservable(2).Subscribe(_ =>
                 {
                 },() =>
