@@ -46,16 +46,19 @@ namespace UnityEngine
 
         public void Play()
         {
+            CheckAlive();
             Host.Print("Audio plays " + clip.name);
         }
 
         public void PlayOneShot(AudioClip oneShot)
         {
+            CheckAlive();
             Host.Print("Audio plays " + oneShot.name);
         }
 
         public void Stop()
         {
+            CheckAlive();
             Host.Print("Audio stops " + clip.name);
         }
     }
@@ -90,6 +93,7 @@ namespace UnityEngine.UI
             get { return shown; }
             set
             {
+                CheckAlive();
                 if (shown == value) return;
                 shown = value;
                 Host.Print("Text " + name + " \"" + value + "\"");

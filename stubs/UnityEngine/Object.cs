@@ -57,6 +57,14 @@ namespace UnityEngine
             return name;
         }
 
+        /// <summary>
+        /// As in Unity, a destroyed object's engine members throw.
+        /// </summary>
+        internal void CheckAlive()
+        {
+            if (destroyed) throw new MissingReferenceException("The " + GetType().Name + " " + name + " has been destroyed but is still accessed.");
+        }
+
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             var source = original as GameObject ?? ((Component)(Object)original).gameObject;
@@ -491,6 +499,13 @@ namespace UnityEngine
             done = true;
             handle.finished = true;
             owner.routines.Remove(this);
+        }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
         }
     }
 
