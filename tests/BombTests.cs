@@ -30,8 +30,7 @@ namespace GGJ2019.Tests
                 Assert.InRange(int.Parse(match.Groups[2].Value), 0, 999);
             }
 
-            foreach (Transform block in Game.Find<PlayerHouse>("Player1House").transform) Object.Destroy(block.gameObject);
-            game.Play("2\n1 Escape\n600");
+            game.EmptyHouse("Player1House").Play("2\n1 Escape\n600");
             Assert.Equal(3, game.Lines.Count(line => line.what.StartsWith("Instantiate TimeBomb")));
         }
 

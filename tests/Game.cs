@@ -66,6 +66,16 @@ namespace GGJ2019.Tests
         }
 
         /// <summary>
+        /// Destroys every block of a house.
+        /// </summary>
+        public Game EmptyHouse(string house)
+        {
+            var blocks = UnityEngine.Object.FindObjectsOfType<GGJ2019.Scripts.HouseBlock>();
+            foreach (var block in blocks.Where(b => b.transform.parent == Find<Transform>(house))) UnityEngine.Object.Destroy(block.gameObject);
+            return this;
+        }
+
+        /// <summary>
         /// A left click on the screen pixel under a world point (64 pixels a unit, origin at the centre).
         /// </summary>
         public Game Click(float x, float y)

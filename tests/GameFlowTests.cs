@@ -73,8 +73,7 @@ namespace GGJ2019.Tests
         public void AnEmptiedHouseLosesAtOnceAndTheMatchTimerStops()
         {
             var game = Game.InPlay();
-            foreach (Transform block in Game.Find<PlayerHouse>("Player2House").transform) Object.Destroy(block.gameObject);
-            game.Play("2");
+            game.EmptyHouse("Player2House").Play("2");
 
             var shown = game.Time("Show Player1WinPanel");
             Assert.Equal(shown, game.Time("Audio stops BattleBgm"));
@@ -89,8 +88,7 @@ namespace GGJ2019.Tests
         public void EscapeOnAResultPanelHidesItResumesTimeAndReturnsToTheTitle()
         {
             var game = Game.InPlay();
-            foreach (Transform block in Game.Find<PlayerHouse>("Player1House").transform) Object.Destroy(block.gameObject);
-            game.Play("2\n1 Escape\n1");
+            game.EmptyHouse("Player1House").Play("2\n1 Escape\n1");
 
             Assert.Single(game.Times("Show Player2WinPanel"));
             Assert.Single(game.Times("Hide Player2WinPanel"));

@@ -69,14 +69,9 @@ namespace UnityEngine
 
         public float speed = 1;
 
-        public bool GetBool(string flag)
-        {
-            return flags.TryGetValue(flag, out var value) && value;
-        }
-
         public void SetBool(string flag, bool value)
         {
-            if (value && !GetBool(flag)) Host.Print("Animator " + name + " " + flag);
+            if (value && !(flags.TryGetValue(flag, out var before) && before)) Host.Print("Animator " + name + " " + flag);
             flags[flag] = value;
         }
     }

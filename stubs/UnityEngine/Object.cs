@@ -116,10 +116,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -131,11 +127,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return (Transform)components[0]; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf
@@ -212,11 +203,6 @@ namespace UnityEngine
             return components.OfType<T>().ToArray();
         }
 
-        public new static T FindObjectOfType<T>() where T : Object
-        {
-            return Object.FindObjectOfType<T>();
-        }
-
         internal GameObject CloneInto(Transform parent, Dictionary<Object, Object> map)
         {
             var clone = new GameObject(name) { tag = tag, active = active };
@@ -275,19 +261,9 @@ namespace UnityEngine
             get { return gameObject.transform; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -301,7 +277,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         private Transform parentTransform;
@@ -374,32 +350,15 @@ namespace UnityEngine
             parentTransform.children.Remove(this);
             parentTransform.children.Add(this);
         }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToList().GetEnumerator();
-        }
     }
 
     public class Behaviour : Component
     {
-        private bool isEnabled = true;
-
-        public bool enabled
-        {
-            get { return isEnabled; }
-            set
-            {
-                if (isEnabled == value) return;
-                isEnabled = value;
-                if (!gameObject.activeInHierarchy || !awoken) return;
-                Host.Send(this, value ? "OnEnable" : "OnDisable");
-            }
-        }
+        public bool enabled { get; set; } = true;
 
         public bool isActiveAndEnabled
         {
-            get { return isEnabled && gameObject.activeInHierarchy; }
+            get { return enabled && gameObject.activeInHierarchy; }
         }
 
         internal bool awoken;
@@ -422,11 +381,6 @@ namespace UnityEngine
         {
             foreach (var routine in routines) routine.done = true;
             routines.Clear();
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 
