@@ -232,12 +232,16 @@ namespace UnityEngine
             return clone;
         }
 
+        /// <summary>
+        /// Copies what Unity serializes: public and [SerializeField] fields that aren't readonly.
+        /// </summary>
         private static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
         {
             for (var type = from.GetType(); type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component); type = type.BaseType)
             {
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    if (field.IsInitOnly || !(field.IsPublic || field.IsDefined(typeof(SerializeField)))) continue;
                     var value = field.GetValue(from);
                     if (value is Object o && map.TryGetValue(o, out var inside)) value = inside;
                     field.SetValue(to, value);
