@@ -110,7 +110,8 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             var colliders = Colliders();
-            var statics = colliders.Where(c => !c.isTrigger && c.AttachedBody == null).ToList();
+            var bodies = colliders.ToDictionary(c => c, c => c.AttachedBody);
+            var statics = colliders.Where(c => !c.isTrigger && bodies[c] == null).ToList();
             var touching = new HashSet<(Collider2D, Collider2D)>();
             foreach (var body in Host.SceneComponents().OfType<Rigidbody2D>().Where(b => !b.isKinematic).ToList())
             {
@@ -139,10 +140,9 @@ namespace UnityEngine
                 for (var j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    var bodyA = a.AttachedBody;
-                    var bodyB = b.AttachedBody;
+                    if (!(a.isTrigger || b.isTrigger) || bodies[a] == bodies[b]) continue;
                     var overlap = a.Overlap(b);
-                    if ((a.isTrigger || b.isTrigger) && bodyA != bodyB && overlap.x > 0 && overlap.y > 0) overlapping.Add((a, b));
+                    if (overlap.x > 0 && overlap.y > 0) overlapping.Add((a, b));
                 }
             }
             foreach (var (a, b) in overlapping.Where(pair => !triggers.Contains(pair)).ToList()) Exchange("OnTriggerEnter2D", a, b);
