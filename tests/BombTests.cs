@@ -37,8 +37,7 @@ namespace GGJ2019.Tests
         [Fact]
         public void ABombExplodesAfterItsFuseAndSetsOffABombInReach()
         {
-            var game = Game.InPlay();
-            Object.Destroy(Object.FindObjectOfType<BombGenerator>().gameObject);
+            var game = Game.InPlayWithoutGenerator();
             game.Click(-4, -6).Play("30");
             var bomb = Object.FindObjectOfType<TimeBomb>();
             Assert.Equal(0f, bomb.GetComponent<Animator>().speed);
@@ -64,8 +63,7 @@ namespace GGJ2019.Tests
         [Fact]
         public void AnExplosionBreaksTheBlocksInReachAndTheCountFollows()
         {
-            var game = Game.InPlay();
-            Object.Destroy(Object.FindObjectOfType<BombGenerator>().gameObject);
+            var game = Game.InPlayWithoutGenerator();
             var house = Game.Find<PlayerHouse>("Player1House").transform;
             game.Click(-6.5f, -6);
             Object.FindObjectOfType<TimeBomb>().Tyakka();

@@ -33,6 +33,16 @@ namespace GGJ2019.Tests
             return new Game().Play("2\n1 Space\n200");
         }
 
+        /// <summary>
+        /// As InPlay, with the bomb generator removed so that only the test's own bombs are about.
+        /// </summary>
+        public static Game InPlayWithoutGenerator()
+        {
+            var game = InPlay();
+            UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<GGJ2019.Scripts.BombGenerator>().gameObject);
+            return game.Play("1");
+        }
+
         public Game Play(string input)
         {
             Program.Play(new StringReader(input));

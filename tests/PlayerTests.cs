@@ -10,13 +10,6 @@ namespace GGJ2019.Tests
     /// </summary>
     public class PlayerTests
     {
-        private static Game InPlayWithoutGenerator()
-        {
-            var game = Game.InPlay();
-            UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<BombGenerator>().gameObject);
-            return game.Play("1");
-        }
-
         /// <summary>
         /// Drops a bomb on the player's spot, lets it land and picks it up.
         /// </summary>
@@ -31,7 +24,7 @@ namespace GGJ2019.Tests
         [InlineData("Player2", "RightArrow", "LeftArrow", "L", "P")]
         public void APlayerMovesJumpsPicksUpAndThrows(string name, string right, string left, string jump, string lift)
         {
-            var game = InPlayWithoutGenerator();
+            var game = Game.InPlayWithoutGenerator();
             var player = Game.Find<Transform>(name);
             var start = player.position;
 
@@ -78,7 +71,7 @@ namespace GGJ2019.Tests
         [InlineData("A", 30, 100f)]
         public void TheThrowAngleFollowsTheHoldAndIsMirroredFacingLeft(string facing, int holdFrames, float angle)
         {
-            var game = InPlayWithoutGenerator();
+            var game = Game.InPlayWithoutGenerator();
             var player = Game.Find<Transform>("Player1");
             var bomb = PickUpBomb(game, player, "E");
 
@@ -91,7 +84,7 @@ namespace GGJ2019.Tests
         [Fact]
         public void APlayerInTheAirCannotJumpAgainUntilItLands()
         {
-            var game = InPlayWithoutGenerator();
+            var game = Game.InPlayWithoutGenerator();
 
             game.Play("1 Space\n10\n1 Space\n1");
             Assert.Single(game.Times("Audio plays Jump"));
