@@ -34,6 +34,11 @@ namespace GGJ2019.Scripts
                 sizeRate = areaSizeRateH;
     
             }
+            // A screen smaller than the area in either axis still gets a factor of 1.
+            if(sizeRate < 1)
+            {
+                sizeRate = 1;
+            }
     
             // orthographicSize is half the view height in units: 720 / (16 * 3 * 2) = 7.5, so each
             // art pixel is 3 screen pixels.

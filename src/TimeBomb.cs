@@ -18,6 +18,7 @@ namespace GGJ2019.Scripts
         private float remainingTime;
 
         private Animator animator;
+        private bool exploded;
 
         protected override void Awake()
         {
@@ -39,6 +40,9 @@ namespace GGJ2019.Scripts
 
         private void Explode()
         {
+            // Destroy waits for the frame's end, so later calls in the same frame do nothing.
+            if (exploded) return;
+            exploded = true;
             // Stops the fuse timer so it can't fire after an early explosion.
             StopAllCoroutines();
             Instantiate(explosionEffect, transform.position, Quaternion.identity);
@@ -59,8 +63,7 @@ namespace GGJ2019.Scripts
             ParticleCollisionEvent[] events = new ParticleCollisionEvent[p.GetSafeCollisionEventSize()];
             foreach (var d in events)
             {
-                // Runs once per reported event; the first call already stops the timer and
-                // destroys the object.
+                // Runs once per reported event; only the first call explodes.
                 Explode();
             }
         }

@@ -54,7 +54,7 @@ namespace GGJ2019.Tests
             var explosions = game.Lines.Where(line => line.what.StartsWith("Instantiate Explosion(Clone)")).ToList();
             Assert.Equal(thrown + 3, explosions[0].time, 1);
             Assert.Equal($"Instantiate Explosion(Clone) at {at}", explosions[0].what);
-            Assert.True(explosions.Count > 1);
+            Assert.Equal(2, explosions.Count);
             Assert.True(bomb == null && second == null);
             Assert.Equal(explosions[0].time, game.Times("Destroy TimeBomb(Clone)")[0]);
             Assert.Equal(explosions[1].time, game.Times("Destroy TimeBomb(Clone)")[1]);
