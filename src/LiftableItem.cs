@@ -67,13 +67,13 @@ namespace GGJ2019.Scripts
             // A throw that is already pending ignores further calls until FixedUpdate applies it.
             if (!hasBeenThrown)
             {
-                var theta = 0.017453292f * angle;
+                var theta = Mathf.Deg2Rad * angle;
                 this.Carrier = null;
     
                 hasBeenThrown = true;
                 // 0° points right, 90° up and 180° left; 80° with force 800 gives about (139,
                 // 788).
-                throwingForce = new Vector2(Mathf.Cos(theta) * force, Mathf.Sin(theta) * force); //引数は角度をラジアンに変換するため0.017453292をかける
+                throwingForce = new Vector2(Mathf.Cos(theta) * force, Mathf.Sin(theta) * force); //引数は角度をラジアンに変換するためMathf.Deg2Radをかける
                 
             }
         }

@@ -103,6 +103,8 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float Deg2Rad = (float)Math.PI / 180f;
+
         public static float Abs(float f)
         {
             return Math.Abs(f);
