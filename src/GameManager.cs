@@ -120,7 +120,7 @@ namespace GGJ2019.Scripts
             return Observable
                 .Timer(TimeSpan.FromSeconds(0), TimeSpan.FromSeconds(1))
                 .Select(x => (int)(CountTime - x))
-                .TakeWhile(x => x > 0);;
+                .TakeWhile(x => x > 0);
         }
 
     }
