@@ -314,7 +314,7 @@ namespace GGJ2019.Scripts
             }
         }
 
-        private TimeBomb duplicateBomb;
+        private TimeBomb overlappingBomb;
 
         /// <summary>
         /// The bomb's trigger collider is on a child, so TimeBomb is read from the parent. Only the
@@ -326,7 +326,7 @@ namespace GGJ2019.Scripts
             if (coll.gameObject.CompareTag("Bomb"))
             {
                 //プレイヤーが直接我々で実装したボムのスクリプト読めないので子に入っているオブジェクトから情報を取る
-                duplicateBomb = coll.gameObject.transform.parent.gameObject.GetComponent<TimeBomb>();
+                overlappingBomb = coll.gameObject.transform.parent.gameObject.GetComponent<TimeBomb>();
             }
         }
 
@@ -337,7 +337,7 @@ namespace GGJ2019.Scripts
             {
                 // Leaving any bomb trigger clears the reference, even while another bomb still
                 // overlaps.
-                duplicateBomb = null;
+                overlappingBomb = null;
             }
         }
 
@@ -347,7 +347,7 @@ namespace GGJ2019.Scripts
             // Releasing E throws only while carrying.
             if (Input.GetKeyDown(KeyCode.E))
             {
-                if(!isCarry && duplicateBomb != null) //持ってないしボムに近づいている
+                if(!isCarry && overlappingBomb != null) //持ってないしボムに近づいている
                 {
                     TakeOutBomb();
                 }
@@ -386,9 +386,9 @@ namespace GGJ2019.Scripts
             if (currentCarryingBomb == null)
             {
                 //まず爆弾をもっているオブジェクトの座標を修正（親は自分なので自分のところに移動するように修正）
-                duplicateBomb.transform.position = liftPoint.transform.position;
+                overlappingBomb.transform.position = liftPoint.transform.position;
 
-                currentCarryingBomb = duplicateBomb;
+                currentCarryingBomb = overlappingBomb;
                 currentCarryingBomb.Carrier = liftPoint;
             }
 

@@ -23,7 +23,7 @@ namespace GGJ2019.Scripts
         private int key = 0;
         private string state;
         private string prevState;
-        private TimeBomb duplicateBomb;
+        private TimeBomb overlappingBomb;
         protected TimeBomb currentCarryingBomb;
         protected Transform liftPoint;
         private bool readyingThrow;
@@ -352,7 +352,7 @@ namespace GGJ2019.Scripts
             {
                 // The Bomb-tagged trigger sits on a child object; the TimeBomb component is on its
                 // parent.
-                duplicateBomb = coll.gameObject.transform.parent.gameObject.GetComponent<TimeBomb>();
+                overlappingBomb = coll.gameObject.transform.parent.gameObject.GetComponent<TimeBomb>();
             }
         }
 
@@ -362,7 +362,7 @@ namespace GGJ2019.Scripts
             {
                 // Clears the pickup candidate whenever any bomb trigger is left, even if another
                 // bomb is still overlapping.
-                duplicateBomb = null;
+                overlappingBomb = null;
             }
         }
 
@@ -375,7 +375,7 @@ namespace GGJ2019.Scripts
             if(Input.GetKeyDown(KeyCode.P))
             {
                 // 爆弾を持っていなかったら持つ
-                if(!isCarry && duplicateBomb != null)
+                if(!isCarry && overlappingBomb != null)
                 {
                     TakeOutBomb();
                 }
@@ -423,8 +423,8 @@ namespace GGJ2019.Scripts
         {
             if(currentCarryingBomb == null)
             {
-                duplicateBomb.transform.position = liftPoint.transform.position;
-                currentCarryingBomb = duplicateBomb;
+                overlappingBomb.transform.position = liftPoint.transform.position;
+                currentCarryingBomb = overlappingBomb;
                 // From here the bomb follows the lift point until it is thrown.
                 currentCarryingBomb.Carrier = liftPoint;
             }
