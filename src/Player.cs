@@ -417,16 +417,16 @@ namespace GGJ2019.Scripts
             {
                 // Charge time is capped at 0.3 s and maps to 0–80°. For example, 0.15 s gives 0.5
                 // and 40°, or 140° when facing left; the force is always 800.
-                var extraForceTime = Time.time - readyingThrowTime;
-                if (extraForceTime > maxReadyingThrowTime)
+                var timeToCharge = Time.time - readyingThrowTime;
+                if (timeToCharge > maxReadyingThrowTime)
                 {
-                    extraForceTime = maxReadyingThrowTime;
+                    timeToCharge = maxReadyingThrowTime;
                 }
 
                 //0.0~1.0 割合
-                var extraForce = extraForceTime / maxReadyingThrowTime;
+                var rate = timeToCharge / maxReadyingThrowTime;
 
-                var angle = 80.0f * extraForce;
+                var angle = 80.0f * rate;
 
                 if (this.FacingRight)
                 {
